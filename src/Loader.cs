@@ -1,0 +1,31 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+public class Loader : MonoBehaviour
+{
+
+    /// <summary>
+    /// Instance wrappers let UI buttons, which need instance methods, reach the static helpers.
+    /// </summary>
+    public void LoadScene(string scene)
+    {
+        Load(scene);
+    }
+    public void Quit()
+    {
+        QuitGame();
+    }
+    /// <summary>
+    /// Static so other scripts can switch scenes without a Loader instance.
+    /// </summary>
+    public static void Load(string scene)
+    {
+        SceneManager.LoadScene(scene);
+    }
+
+    public static void QuitGame()
+    {
+        Application.Quit();
+    }
+}
