@@ -4,6 +4,11 @@ using UnityEngine.SceneManagement;
 
 public class Loader : MonoBehaviour
 {
+    // GameOver froze time, and a loaded scene keeps the time scale: start it again.
+    private void Awake()
+    {
+        Time.timeScale = 1;
+    }
 
     /// <summary>
     /// Instance wrappers let UI buttons, which need instance methods, reach the static helpers.

@@ -111,8 +111,8 @@ public class PlayerMovement : MonoBehaviour
                 print("Stealed antenna");
                 Antenna antennaHolding = other.gameObject.GetComponent<PlayerMovement>().holdingAntenna;
                 other.gameObject.GetComponent<PlayerMovement>().holdingAntenna = null;
-                // Sets a world position, not a local one, before parenting.
-                antennaHolding.transform.position = transform.forward + Vector3.forward;
+                // Places it in front of the thief before parenting.
+                antennaHolding.transform.position = transform.position + transform.forward + Vector3.forward;
                 antennaHolding.transform.SetParent(transform);
                 holdingAntenna = antennaHolding;
                 GameManager.Instance.AddAntennaSignal(player);

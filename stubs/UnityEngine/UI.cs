@@ -1,0 +1,30 @@
+// Stand-ins for the Unity engine's scene loading and UI.
+using System;
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        // At the end of the frame; an unknown scene is refused.
+        public static void LoadScene(string sceneName)
+        {
+            if (Host.scenes.ContainsKey(sceneName)) Host.pending = sceneName;
+            else Console.Error.WriteLine($"Scene '{sceneName}' is not registered");
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Image : Component
+    {
+        public bool enabled = true;
+        float fill = 1;
+        public float fillAmount { get => fill; set => fill = Math.Clamp(value, 0, 1); }
+    }
+
+    public class Text : Component
+    {
+        public string text;
+    }
+}
