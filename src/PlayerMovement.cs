@@ -111,7 +111,6 @@ public class PlayerMovement : MonoBehaviour
                 print("Stealed antenna");
                 Antenna antennaHolding = other.gameObject.GetComponent<PlayerMovement>().holdingAntenna;
                 other.gameObject.GetComponent<PlayerMovement>().holdingAntenna = null;
-                // Places it in front of the thief before parenting.
                 antennaHolding.transform.position = transform.position + transform.forward + Vector3.forward;
                 antennaHolding.transform.SetParent(transform);
                 holdingAntenna = antennaHolding;

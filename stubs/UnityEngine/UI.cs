@@ -5,7 +5,7 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        // At the end of the frame; an unknown scene is refused.
+        // At the end of the frame.
         public static void LoadScene(string sceneName)
         {
             if (Host.scenes.ContainsKey(sceneName)) Host.pending = sceneName;
@@ -19,8 +19,7 @@ namespace UnityEngine.UI
     public class Image : Component
     {
         public bool enabled = true;
-        float fill = 1;
-        public float fillAmount { get => fill; set => fill = Math.Clamp(value, 0, 1); }
+        public float fillAmount { get; set => field = Math.Clamp(value, 0, 1); } = 1;
     }
 
     public class Text : Component

@@ -24,18 +24,18 @@ public struct Vector3
     public static Vector3 operator -(Vector3 a, Vector3 b) => a + b * -1;
     public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
     public static Vector3 operator /(Vector3 a, float d) => a * (1 / d);
-    public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f; // so that drag comes to a stop
+    public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f; // approximate: drag brings bodies to a stop
     public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
     public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 }
 
-// Holds only the facing that LookRotation gives; identity (zero) faces forward.
+// Holds only the facing that LookRotation gives.
 public struct Quaternion
 {
     internal Vector3 facing;
-    public static Quaternion identity => default;
+    public static Quaternion identity => new() { facing = Vector3.forward };
     public static Quaternion LookRotation(Vector3 forward, Vector3 upwards) =>
-        new() { facing = forward == Vector3.zero ? Vector3.zero : forward / forward.magnitude };
+        forward == Vector3.zero ? identity : new() { facing = forward / forward.magnitude };
 }
 
 public static class Random
@@ -49,7 +49,6 @@ public static class Time
 {
     public static float timeScale = 1;
     public static float deltaTime => Host.frame * timeScale;
-    public static float time => (float)Host.scaled;
 }
 
 public static class Input
@@ -69,15 +68,30 @@ public static class Application
 public class Object
 {
     public static implicit operator bool(Object exists) => exists is not null;
-    public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) => original.Clone(position, rotation);
+    // A field that points at one of the original's components points at the copy's.
+    public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
+    {
+        var copy = (GameObject)original.MemberwiseClone();
+        copy.components = original.components.Select(c => (Component)c.MemberwiseClone()).ToList();
+        foreach (var component in copy.components)
+        {
+            component.gameObject = copy;
+            foreach (var field in component.GetType().GetFields(Host.all))
+                if (field.GetValue(component) is Component own && own.gameObject == original)
+                    field.SetValue(component, copy.components[original.components.IndexOf(own)]);
+        }
+        Host.objects.Add(copy);
+        (copy.transform.position, copy.transform.rotation) = (position, rotation);
+        Host.Wake(copy.components);
+        return copy;
+    }
     public static void Destroy(GameObject obj) => Host.objects.Remove(obj);
     public static T[] FindObjectsOfType<T>() where T : Component => Host.Live<T>().ToArray();
-    internal Object Copy() => (Object)MemberwiseClone();
 }
 
 public class GameObject : Object
 {
-    public string tag = "Untagged";
+    public string tag;
     public bool activeSelf = true;
     internal List<Component> components = new();
     public GameObject()
@@ -96,24 +110,6 @@ public class GameObject : Object
         components.Add(component);
         return component;
     }
-
-    // A field that points at one of this object's components points at the copy's.
-    internal GameObject Clone(Vector3 position, Quaternion rotation)
-    {
-        var copy = (GameObject)Copy();
-        copy.components = components.Select(c => (Component)c.Copy()).ToList();
-        foreach (var component in copy.components)
-        {
-            component.gameObject = copy;
-            foreach (var field in component.GetType().GetFields(Host.all))
-                if (field.GetValue(component) is Component own && own.gameObject == this)
-                    field.SetValue(component, copy.components[components.IndexOf(own)]);
-        }
-        Host.objects.Add(copy);
-        (copy.transform.position, copy.transform.rotation) = (position, rotation);
-        Host.Wake(copy.components);
-        return copy;
-    }
 }
 
 public class Component : Object
@@ -126,7 +122,7 @@ public class Component : Object
 public class Transform : Component
 {
     public Transform parent;
-    public Quaternion rotation;
+    public Quaternion rotation = Quaternion.identity;
     public Vector3 localScale = new(1, 1, 1);
     Vector3 offset;
     public Vector3 position
@@ -134,11 +130,10 @@ public class Transform : Component
         get => parent ? parent.position + offset : offset;
         set => offset = parent ? value - parent.position : value;
     }
-    public Vector3 forward => rotation.facing == Vector3.zero ? Vector3.forward : rotation.facing;
+    public Vector3 forward => rotation.facing;
     public void SetParent(Transform p) => (offset, parent) = (position - (p ? p.position : Vector3.zero), p);
 }
 
-// A box of its object's position and scale.
 public class Collider : Component
 {
     public bool isTrigger;
@@ -157,21 +152,15 @@ public class Rigidbody : Component
     public void AddForce(Vector3 force, ForceMode mode) => velocity += force;
 }
 
-public class Collision
-{
-    public GameObject gameObject;
-    public Transform transform => gameObject.transform;
-}
+public class Collision : Component { }
 
 public class Animator : Component
 {
-    public string trigger;
-    public Dictionary<string, bool> bools; // made on first use, so that a prefab's copies don't share it
-    public void SetTrigger(string name) => trigger = name;
-    public void SetBool(string name, bool value) => (bools ??= new())[name] = value;
+    public Dictionary<string, bool> state; // made on first use, so that copies of a prefab don't share it
+    public void SetTrigger(string name) => SetBool(name, true);
+    public void SetBool(string name, bool value) => (state ??= new())[name] = value;
 }
 
-// What ParticleSystem and AudioSource keep: whether they were told to play.
 public class Playable : Component
 {
     public bool isPlaying;
@@ -230,9 +219,8 @@ public static class Host
     internal static List<(MonoBehaviour owner, IEnumerator routine)> routines = new();
     static HashSet<(Collider, Collider)> touching = new();
     internal static string pending;
-    internal static double scaled, unscaled;
+    public static double scaled, unscaled;
 
-    // The old scene's objects go, with their coroutines; the builder makes the new ones; then Awake and Start.
     public static void Load(string scene)
     {
         objects.Clear();
