@@ -103,7 +103,7 @@ public class GameObject : Object
     public void SetActive(bool value) => activeSelf = value;
     public bool CompareTag(string tag) => this.tag == tag;
     public T GetComponent<T>() where T : Component => components.OfType<T>().FirstOrDefault();
-    public T GetComponentInChildren<T>() where T : Component => GetComponent<T>();
+    public T GetComponentInChildren<T>() where T : Component => GetComponent<T>(); // antennas have no children
     public T AddComponent<T>() where T : Component, new()
     {
         var component = new T { gameObject = this };
