@@ -225,6 +225,7 @@ public static class Host
     {
         objects.Clear();
         routines.Clear();
+        touching.Clear();
         scenes[scene]();
         Wake(Live<Component>());
     }
