@@ -55,9 +55,8 @@ public class GameManager : MonoBehaviour
     IEnumerator AddSignal(PlayerMovement.Player player)
     {
         addsignalSound.Play();
-        // Runs until both bars are full; in practice the Time.timeScale = 0 set by GameOver does
-        // not stop this realtime wait, so the loop keeps going after a win.
-        while ((p1.fillAmount < 1 || p2.fillAmount < 1))
+        // Runs until a bar is full; the realtime wait would go on past the frozen time of GameOver.
+        while ((p1.fillAmount < 1 && p2.fillAmount < 1))
         {
             if (player.Equals(PlayerMovement.Player.playerOne))
             {

@@ -14,6 +14,7 @@ public class PlayerMovement : MonoBehaviour
     [SerializeField] public float dashForce = 80f;
     bool OnGround;
     bool dashing;
+    bool attack;
     [SerializeField] ParticleSystem dashParticle;
     [SerializeField] ParticleSystem speedParticles;
     [SerializeField] Animator animator;
@@ -61,13 +62,14 @@ public class PlayerMovement : MonoBehaviour
         // keeping the current facing.
         dir = movement + transform.forward;
         transform.rotation = Quaternion.LookRotation(dir, Vector3.up);
+        // Button-down holds for one frame, so the press is kept for the next physics step.
+        attack |= Input.GetButtonDown(player.Equals(Player.playerOne) ? "Attack1" : "Attack2");
     }
     void FixedUpdate()
     {
-        // Button-down is read in FixedUpdate, so a press can be missed or seen twice when physics
-        // steps differ from frames.
-        if (Input.GetButtonDown(player.Equals(Player.playerOne) ? "Attack1" : "Attack2"))
+        if (attack)
         {
+            attack = false;
             body.AddForce(transform.forward * dashForce, ForceMode.Impulse);
             animator.SetTrigger("Attack");
             // A new dash restarts the one-second window instead of letting an older coroutine

@@ -35,7 +35,7 @@ public class Jobs
     [Fact]
     public void Dash()
     {
-        Game.Play("0.02 Attack1");
+        Game.Play("0.04 Attack1");
         Assert.True(one.GetComponent<Rigidbody>().velocity.z > 50 && one.GetComponent<Animator>().state["Attack"]);
         Assert.True(one.GetComponent<ParticleSystem>().isPlaying && one.GetComponent<AudioSource>().isPlaying);
     }
@@ -58,7 +58,7 @@ public class Jobs
         Game.Play("0.1");
         two.transform.position = new(5, 0.5f, -3);
         Assert.Contains("holding playerTwo (5.00, 0.50, -3.00) bars", Game.Play("0.1"));
-        Assert.Contains("playerTwo (5.00, 0.50, 2.71) holding bars 0.1 0.1 icon p2", Game.Play("0.2 Attack2"));
+        Assert.Contains("playerTwo (5.00, 0.50, 2.54) holding bars 0.1 0.1 icon p2", Game.Play("0.2 Attack2"));
         Assert.True((two.holdingAntenna.transform.position - two.transform.position).magnitude < 3);
     }
 
