@@ -50,7 +50,7 @@ public class GameManager : MonoBehaviour
         // Range with int bounds excludes the upper value, so every index is valid; an empty array
         // makes the index out of range.
         int randomLocation = Random.Range(0, powerupLocations.Length);
-        GameObject spawnedObj = Instantiate(powerup.gameObject, powerupLocations[randomLocation].position, Quaternion.identity);
+        Instantiate(powerup.gameObject, powerupLocations[randomLocation].position, Quaternion.identity);
     }
     IEnumerator AddSignal(PlayerMovement.Player player)
     {

@@ -54,7 +54,7 @@ public class SpawnPowerUps : MonoBehaviour
     private void Spawn()
     {
         Vector3 spawnLocation = new Vector3(Random.Range(-SpawnLocations.x / 2, SpawnLocations.x / 2), 1, Random.Range(-SpawnLocations.z / 2, SpawnLocations.z / 2));
-        GameObject randomAntena = Instantiate(Antenas, spawnLocation, base.gameObject.transform.rotation);
+        Instantiate(Antenas, spawnLocation, transform.rotation);
         AntenasCount++;
     }
 
@@ -63,7 +63,7 @@ public class SpawnPowerUps : MonoBehaviour
         RandomPlayer1 = Random.Range(0, MaxP);
         // Drawn independently, so both players can get the same character.
         RandomPlayer2 = Random.Range(0, MaxP);
-        GameObject Player1Select = Instantiate(PlayersSelect[RandomPlayer1], PlayersLocation1, base.gameObject.transform.rotation);
-        GameObject Player2Select = Instantiate(PlayersSelect[RandomPlayer2], PlayersLocation2, base.gameObject.transform.rotation);
+        Instantiate(PlayersSelect[RandomPlayer1], PlayersLocation1, transform.rotation);
+        Instantiate(PlayersSelect[RandomPlayer2], PlayersLocation2, transform.rotation);
     }
 }
