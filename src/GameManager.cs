@@ -56,7 +56,7 @@ public class GameManager : MonoBehaviour
     {
         addsignalSound.Play();
         // Runs until a bar is full; the realtime wait would go on past the frozen time of GameOver.
-        while ((p1.fillAmount < 1 && p2.fillAmount < 1))
+        while (p1.fillAmount < 1 && p2.fillAmount < 1)
         {
             if (player.Equals(PlayerMovement.Player.playerOne))
             {
