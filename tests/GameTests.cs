@@ -4,11 +4,11 @@ using UnityEngine;
 using Xunit;
 
 // One class, as the stand-in's state is static.
-public class Jobs
+public class GameTests
 {
     readonly PlayerMovement one;
 
-    public Jobs()
+    public GameTests()
     {
         Console.SetIn(new StringReader(""));
         Game.Main(new[] { "1" });
